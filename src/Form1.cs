@@ -229,7 +229,7 @@ namespace BattleGods
 
             device.RenderState.AlphaBlendEnable = true;
 			device.RenderState.SourceBlend = Blend.SourceAlpha;
-            device.RenderState.DestinationBlend = Blend.DestinationAlpha;
+            device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
         }
 
 		/// <summary>
@@ -480,7 +480,7 @@ namespace BattleGods
 						// Only a live ship moves; an exploding one stays where it was hit.
 						this.ship[count].UpdatePosition(GravityResult(ship[count]));
 						
-						this.ship[count].Draw(sprite, shipTexture, new Rectangle(shipSpriteSize.Width*count, shipSpriteSize.Y, shipSpriteSize.Width*(count+1), shipSpriteSize.Height));
+						this.ship[count].Draw(sprite, shipTexture, new Rectangle(shipSpriteSize.Width*count, shipSpriteSize.Y, shipSpriteSize.Width, shipSpriteSize.Height));
 					}	
 				}
 				// CheckScore runs every frame and resets winner to a ship name, which the state 3
@@ -560,7 +560,7 @@ namespace BattleGods
 				GraphicsSprite sTemp;
 				sTemp = new GraphicsSprite(20, 20);
                 
-				sTemp.Draw(this.sprite, menu, new Rectangle(0, 0, Form1.ScreenWidth, Form1.ScreenWidth));
+				sTemp.Draw(this.sprite, menu, new Rectangle(0, 0, Form1.ScreenWidth, Form1.ScreenHeight));
 				
 				sprite.End();
 

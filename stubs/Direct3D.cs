@@ -23,7 +23,7 @@ namespace Microsoft.DirectX.Direct3D
 
     public enum Cull { None }
 
-    public enum Blend { SourceAlpha, DestinationAlpha }
+    public enum Blend { SourceAlpha, InvSourceAlpha }
 
     public enum ClearFlags { Target }
 

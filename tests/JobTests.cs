@@ -75,6 +75,21 @@ namespace BattleGods.Tests
                 Assert.True(ship[0].Docked);
                 Assert.Equal(target.Name, ship[0].PlanetName);
                 Assert.Equal(1, target.Side);
+
+                // Player two's ship is the sheet's second 7-pixel sprite; a red third lies beside it.
+                Bitmap sheet = new Bitmap(21, 7);
+                using (Graphics art = Graphics.FromImage(sheet))
+                {
+                    art.Clear(Color.Lime);
+                    art.FillRectangle(Brushes.Red, 14, 0, 7, 7);
+                }
+                Game.Set(Game.Get<Texture>(form, "shipTexture"), "image", sheet);
+                Game.Paint(form);
+                Bitmap screen = Game.Get<Bitmap>(Game.Get<object>(form, "device"), "backBuffer");
+                int x = (int)ship[1].XPosition, y = (int)ship[1].YPosition;
+                Assert.Equal(Color.Lime.ToArgb(), screen.GetPixel(x, y).ToArgb());
+                Color beside = screen.GetPixel(x + 7, y);
+                Assert.False(beside.R > 200 && beside.G < 50, beside.ToString());
             }
         }
 
