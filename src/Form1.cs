@@ -40,7 +40,7 @@ namespace BattleGods
 
 		// sound device
 		private Microsoft.DirectX.DirectSound.Device soundDevice;
-		private SecondaryBuffer sound3;
+		private SecondaryBuffer explosionSound;
 		
 		// mp3 player
 		Microsoft.DirectX.AudioVideoPlayback.Audio mp3 = null;
@@ -390,7 +390,7 @@ namespace BattleGods
 			{
 				int count;
 				int dist;
-				int timeR = 5;
+				int secondsLeft = 5;
 							
 				// computing animation for funcy sun
 				this.sun.SpriteNumber += step;
@@ -454,26 +454,26 @@ namespace BattleGods
 					// blows up.
 					if (this.ship[count].Exploding != 0.0f)
 					{
-						int spX;
-						int spY;
-						Rectangle myEx;
+						int row;
+						int column;
+						Rectangle explosionSource;
 
 						
-						spX = 0;
+						row = 0;
 						// Explosion frames up to 6 come from row 0, and later ones from row 1 with
 						// the column shifted back by 5. For example, Exploding 7.4 gives column 1,
 						// row 1, and a source at x 45, y 105.
-						spY = (int)ship[count].Exploding-1;
+						column = (int)ship[count].Exploding-1;
 						if (ship[count].Exploding > 6.0f) 
 						{
-							spX = 1;
-							spY = spY-5;
+							row = 1;
+							column = column-5;
 						}
 
-						myEx = new Rectangle((Form1.shipExplodingSpriteSize.Width * spY) + 4, (64) + Form1.shipExplodingSpriteSize.Height * spX, Form1.shipExplodingSpriteSize.Width, Form1.shipExplodingSpriteSize.Height);
+						explosionSource = new Rectangle((Form1.shipExplodingSpriteSize.Width * column) + 4, (64) + Form1.shipExplodingSpriteSize.Height * row, Form1.shipExplodingSpriteSize.Width, Form1.shipExplodingSpriteSize.Height);
 						this.ship[count].Exploding += 0.2f;
 						
-						this.ship[count].Draw(sprite, spriteTexture, myEx);
+						this.ship[count].Draw(sprite, spriteTexture, explosionSource);
 					}
 					else 
 					{
@@ -495,18 +495,18 @@ namespace BattleGods
 				{
 					// Countdown from the explosion in whole seconds. With 1500 ms elapsed, 3 - 1
 					// shows 2, and at 3000 ms it reaches 0 and the next round starts.
-					timeR = Environment.TickCount - explosionTime;
+					secondsLeft = Environment.TickCount - explosionTime;
 					
-					timeR = timeR / 1000;
-					timeR = 3 - timeR;
-					this.leftFrame.DrawTitle(this.winner + " WON!\nNew round in " + timeR + " seconds.", Color.Gold, this.font2);
+					secondsLeft = secondsLeft / 1000;
+					secondsLeft = 3 - secondsLeft;
+					this.leftFrame.DrawTitle(this.winner + " WON!\nNew round in " + secondsLeft + " seconds.", Color.Gold, this.font2);
 				}
 				else if (this.state == 3) 
 				{
-					timeR = Environment.TickCount - explosionTime;
+					secondsLeft = Environment.TickCount - explosionTime;
 					
-					timeR = timeR / 1000;
-					timeR = 5 - timeR;
+					secondsLeft = secondsLeft / 1000;
+					secondsLeft = 5 - secondsLeft;
 					if (this.winner == "Amenhotep")
 					{
 						this.winner = "Anubis";
@@ -516,7 +516,7 @@ namespace BattleGods
 						this.winner = "Zamolxe";
 					}
 
-					this.leftFrame.DrawTitle("The Ultimate WarGod is " + this.winner + "!\nNew season in " + timeR + " ages.", Color.Green, font2);
+					this.leftFrame.DrawTitle("The Ultimate WarGod is " + this.winner + "!\nNew season in " + secondsLeft + " ages.", Color.Green, font2);
 				}
 
 				sprite.End();
@@ -536,11 +536,11 @@ namespace BattleGods
 				} while ((Environment.TickCount - this.elapsedTime) < 15);
 				// A new round starts only if nobody has reached five wins. At five, CheckScore
 				// switches to state 3 instead.
-				if ((timeR <= 0) && (state == 2) && (!CheckScore()))
+				if ((secondsLeft <= 0) && (state == 2) && (!CheckScore()))
 				{
 					LoadGameDefaults();
 				}
-				else if ((timeR <= 0) && (state == 3)) 
+				else if ((secondsLeft <= 0) && (state == 3)) 
 				{
 					LoadGameDefaults();
 					score[0] = 0;
@@ -636,26 +636,26 @@ namespace BattleGods
 		private Vector2 GravityResult(Ship ship) 
 		{
 			Vector2 result = new Vector2(0.0f, 0.0f);
-			Vector2 temp;
+			Vector2 offset;
 			int count;
 			for (count=0;count<8;count++) 
 			{
-				temp = new Vector2(planet[count].Center.X - ship.Center.X, planet[count].Center.Y - ship.Center.Y);
+				offset = new Vector2(planet[count].Center.X - ship.Center.X, planet[count].Center.Y - ship.Center.Y);
 				// The planet named in PlanetName is ignored until time passes 100, so a ship that
 				// just launched is not pulled back and docked at once.
 				if ((this.planet[count].Name != ship.PlanetName) || (this.time > 100)) 
 				{
 					if ((this.planet[count].Side == 0) || (this.planet[count].Side == ship.Side)) 
 					{
-						if (temp.Length() < maxGravityDistance) 
+						if (offset.Length() < maxGravityDistance) 
 						{
 							// Coming within Orbit docks the ship and restarts the time counter.
-							if (temp.Length() < ship.Orbit) 
+							if (offset.Length() < ship.Orbit) 
 							{
 								this.time = 0;
 								ship.Dock(this.planet[count]);
 							}
-							result = result + new Vector2(temp.X/(float)this.planet[count].Gravity, temp.Y/(float)this.planet[count].Gravity);
+							result = result + new Vector2(offset.X/(float)this.planet[count].Gravity, offset.Y/(float)this.planet[count].Gravity);
 						}
 					}
 					else 
@@ -685,7 +685,7 @@ namespace BattleGods
 			soundDevice.SetCooperativeLevel(this, CooperativeLevel.Normal);
 			
 			// Create the sound.  Note the path is relative to the bin\debug folder.
-			sound3 = new SecondaryBuffer("explosion.wav", soundDevice);
+			explosionSound = new SecondaryBuffer("explosion.wav", soundDevice);
 			
 			mp3 = new Microsoft.DirectX.AudioVideoPlayback.Audio("menu.mp3");
 			mp3track = new Microsoft.DirectX.AudioVideoPlayback.Audio("track.mp3");
@@ -812,7 +812,7 @@ namespace BattleGods
 					{
 						this.explosionTime = 	Environment.TickCount;
 						this.ship[i].Exploding+=1.0f;
-						this.sound3.Play(0, BufferPlayFlags.Default); 
+						this.explosionSound.Play(0, BufferPlayFlags.Default); 
 						if (i == 0) 
 						{
 							score[1]++;

@@ -146,19 +146,19 @@ namespace BattleGods
             if (flying)
             {
                 flying = false;
-                int sD=0;
+                int orbitDirection=0;
                 
                 // Re-docking on the same planet keeps the previous orbit direction. For a new
-                // planet sD stays 0 and the direction comes from the test below.
+                // planet orbitDirection stays 0 and the direction comes from the test below.
                 if (planet.Name == p.Name)
                 {
                     if (speed < 0)
                     {
-                        sD = -1;
+                        orbitDirection = -1;
                     }
                     else
                     {
-                        sD = 1;
+                        orbitDirection = 1;
                     }
                 }
 
@@ -175,15 +175,15 @@ namespace BattleGods
 
                 speed = newVelocity.Length();
 
-                // When sD is 0 and the test fails, speed becomes 0. checkSpeed then turns that
-                // into +0.15, so the orbit is counter-signed only in the matching case.
-                if (sD == 0 && Math.Sign(dis.X) == Math.Sign(newVelocity.X) && Math.Sign(dis.Y) == Math.Sign(newVelocity.Y))
+                // When orbitDirection is 0 and the test fails, speed becomes 0. checkSpeed then
+                // turns that into +0.15, so the orbit is counter-signed only in the matching case.
+                if (orbitDirection == 0 && Math.Sign(dis.X) == Math.Sign(newVelocity.X) && Math.Sign(dis.Y) == Math.Sign(newVelocity.Y))
                 {
                     speed = -1 * speed;
                 }
                 else
                 {
-                    speed = sD * speed;
+                    speed = orbitDirection * speed;
                 }
 
                 //http://www.mathsisfun.com/data/function-angle-calculator.php  cos in radians
