@@ -470,7 +470,7 @@ namespace BattleGods
 							column = column-5;
 						}
 
-						explosionSource = new Rectangle((Form1.shipExplodingSpriteSize.Width * column) + 4, (64) + Form1.shipExplodingSpriteSize.Height * row, Form1.shipExplodingSpriteSize.Width, Form1.shipExplodingSpriteSize.Height);
+						explosionSource = new Rectangle((Form1.shipExplodingSpriteSize.Width * column) + 4, 64 + Form1.shipExplodingSpriteSize.Height * row, Form1.shipExplodingSpriteSize.Width, Form1.shipExplodingSpriteSize.Height);
 						this.ship[count].Exploding += 0.2f;
 						
 						this.ship[count].Draw(sprite, spriteTexture, explosionSource);
@@ -557,10 +557,7 @@ namespace BattleGods
 				this.device.BeginScene();
 					
 				this.sprite.Begin( SpriteFlags.AlphaBlend );
-				GraphicsSprite sTemp;
-				sTemp = new GraphicsSprite(20, 20);
-                
-				sTemp.Draw(this.sprite, menu, new Rectangle(0, 0, Form1.ScreenWidth, Form1.ScreenHeight));
+				new GraphicsSprite(20, 20).Draw(this.sprite, menu, new Rectangle(0, 0, Form1.ScreenWidth, Form1.ScreenHeight));
 				
 				sprite.End();
 
@@ -615,15 +612,8 @@ namespace BattleGods
 			this.ship[1] = new Ship("Amenhotep", planet[planetAm], 0.05 * Math.Pow(-1,random.Next(2)), new Vector2(3,4), 2, 2);
 
 			// left and rigth frames for game table
-			Ship[] tempShip = new Ship[2];
-			Ship[] tempShip2 = new Ship[2];
-			tempShip[0] = this.ship[0];
-			tempShip[1] = null;
-			tempShip2[0] = this.ship[1];
-			tempShip2[1] = null;
-
-			leftFrame = new Frame(	 new Rectangle(0, 0, 300, ScreenHeight), logo1, font, 0, tempShip);
-			rightFrame = new Frame(new Rectangle(ScreenWidth-300, 0, 300, ScreenHeight), logo2, font, 1, tempShip2);
+			leftFrame = new Frame(	 new Rectangle(0, 0, 300, ScreenHeight), logo1, font, 0, new Ship[] { this.ship[0], null });
+			rightFrame = new Frame(new Rectangle(ScreenWidth-300, 0, 300, ScreenHeight), logo2, font, 1, new Ship[] { this.ship[1], null });
 			
 			this.step = 0.1f;
 		}

@@ -118,9 +118,9 @@ namespace BattleGods
 
         public void DrawTitle(string text, Color c, Microsoft.DirectX.Direct3D.Font f)
         {
-            // The title is centred across a fixed 1024x768 area starting 50 pixels down, with no
-            // clipping.
-            f.DrawText(null, text, new Rectangle(0, 50, 1024, 768), DrawTextFormat.Center | DrawTextFormat.NoClip, c);
+            // The title is centred across a fixed screen-sized area starting 50 pixels down, with
+            // no clipping.
+            f.DrawText(null, text, new Rectangle(0, 50, Form1.ScreenWidth, Form1.ScreenHeight), DrawTextFormat.Center | DrawTextFormat.NoClip, c);
         }
 
         private void Draw2DText(string text, Vector2 pos, Color c)

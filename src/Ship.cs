@@ -106,7 +106,7 @@ namespace BattleGods
             XPosition += (int)velocity.X;
             YPosition += (int)velocity.Y;
             //http://en.wikipedia.org/wiki/Circle
-            if (((512 - XPosition) * (512 - XPosition) + (384 - YPosition) * (384 - YPosition)) >= (double)(450 * 450))
+            if (((512 - XPosition) * (512 - XPosition) + (384 - YPosition) * (384 - YPosition)) >= (450 * 450))
             {
                 //bounced off the boundary
                 velocity = new Vector2(640 - XPosition, 512 - YPosition);
